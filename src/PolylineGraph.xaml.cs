@@ -506,9 +506,7 @@ namespace GaldeTec
                     {
                         return;
                     }
-                    // Receive fills data from index 0 each time round, so any bytes gathered
-                    // earlier in the loop are overwritten.
-                    size = serverSocket.Receive(data, 6, temp);
+                    size += serverSocket.Receive(data, size, 6 - size, temp);
                     if (size < 6)
                     {
                         b2 = serverSocket.Receive(data2, 6 - size, temp);
