@@ -13,7 +13,7 @@ namespace Multimedia
     public class Timer
     {
         private System.Threading.Timer timer;
-        private int periodAsked;
+        private int resolutionAsked;
 
         public int Period { get; set; }
 
@@ -37,8 +37,8 @@ namespace Multimedia
             {
                 return;
             }
-            this.periodAsked = this.Resolution;
-            timeBeginPeriod((uint)this.periodAsked);
+            this.resolutionAsked = this.Resolution;
+            timeBeginPeriod((uint)this.resolutionAsked);
             this.timer = new System.Threading.Timer(this.OnTick, null, this.Period, this.Period);
         }
 
@@ -50,7 +50,7 @@ namespace Multimedia
             }
             this.timer.Dispose();
             this.timer = null;
-            timeEndPeriod((uint)this.periodAsked);
+            timeEndPeriod((uint)this.resolutionAsked);
         }
 
         private void OnTick(object state)
