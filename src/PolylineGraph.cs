@@ -167,8 +167,8 @@ namespace GaldeTec
                     try
                     {
                         dataToConvert = dataQueue.Dequeue();
-                        // An empty string aborts the whole frame after the earlier entries were
-                        // already dequeued.
+                        // An empty or non-hex string aborts the whole frame after the earlier
+                        // entries were already dequeued.
                         if (dataToConvert.Equals(""))
                         {
                             MessageBox.Show("Data Error");
@@ -179,9 +179,9 @@ namespace GaldeTec
                     catch (Exception error)
                     {
                         error.ToString();
+                        MessageBox.Show("Data Error");
+                        return;
                     }
-                    // A string that fails to parse leaves pointValue at the previous sample's
-                    // value. Before any sample has parsed, that value is 0.
                     pointValueDouble = Convert.ToDouble(pointValue);
                     pointValueDouble /= yScaleFactor;
                     // Canvas Y grows downward, so larger samples are drawn nearer the top. For

@@ -118,8 +118,8 @@ namespace GaldeTec
         }
 
         /// <summary>
-        /// Runs on a worker thread. The socket in args.Argument is used only in TCP mode, and file
-        /// mode ignores it.
+        /// Runs on a worker thread. The socket in args.Argument is used only in TCP mode, and is
+        /// closed in both modes when the reader ends.
         /// </summary>
         private void rcvDataWorker_DoWork(object sender, DoWorkEventArgs args)
         {
@@ -142,6 +142,7 @@ namespace GaldeTec
             {
                 receiveFromFile();
             }
+            ((Socket)args.Argument).Close();
         }
 
         // sends a command packet over the socket and returns the number of bytes sent
@@ -221,6 +222,7 @@ namespace GaldeTec
                 {
                     se.ToString();
                     MessageBox.Show("Unable to connect to server. Please ensure the IP address is valid and the port is open on the server.");
+                    serverSocket.Close();
                     return;
                 }
 
@@ -229,6 +231,7 @@ namespace GaldeTec
                 if (bytesTransmitted < 0)
                 {
                     MessageBox.Show("Error sending command to remote server.");
+                    serverSocket.Close();
                     return;
                 }
             }
@@ -258,9 +261,10 @@ namespace GaldeTec
                     }
 
                     // The worker is started before the timer, so the first frames find the queues
-                    // already being filled.
+                    // already being filled. The worker closes the socket when it ends.
                     rcvDataWorker.RunWorkerAsync(serverSocket);
                     mmTimer.Start();
+                    return;
                 }
             }
 
@@ -272,17 +276,21 @@ namespace GaldeTec
                 if (rcvDataWorker.IsBusy)
                 {
                     rcvDataWorker.CancelAsync();
-                    mmTimer.Stop();
                 }
+                mmTimer.Stop();
             }
 
 
             // Commands of the form "E<digit>" pick a sample rate from a fixed table. For example,
-            // "E3" gives 100 Hz. Digits outside 0 to 8 change nothing.
+            // "E3" gives 100 Hz. Anything else after the E changes nothing.
             if (command.StartsWith("E", StringComparison.CurrentCultureIgnoreCase))
             {
                 // signal that we want to adjust the sample rate
-                int channelNumber = int.Parse(command.Substring(1, 1));
+                int channelNumber;
+                if (command.Length < 2 || !int.TryParse(command.Substring(1, 1), out channelNumber))
+                {
+                    channelNumber = -1;
+                }
                 switch (channelNumber)
                 {
                     // In every case PointsPerFrame is about SampleRate times the 16 ms frame,
@@ -412,6 +420,7 @@ namespace GaldeTec
                         break;
                 }
             }
+            serverSocket.Close();
         }
 
         // reads each line in the file inputData.txt for fake data and inputs it into the polyline queues
@@ -473,7 +482,8 @@ namespace GaldeTec
                 // ReadLine would keep returning the buffered data from the old position.
                 inputFile.DiscardBufferedData();
                 inputFile.BaseStream.Seek(0, SeekOrigin.Begin);
-            }            
+            }
+            inputFile.Close();
         }
 
         // reads packets from the socket and distributes the data to the appropriate polylineGraph control
@@ -506,8 +516,19 @@ namespace GaldeTec
                     {
                         return;
                     }
-                    size += serverSocket.Receive(data, size, 6 - size, temp);
-                    if (size < 6)
+                    // wait at most 100 ms for data, so that a stop is seen while the server is silent
+                    if (!serverSocket.Poll(100000, SelectMode.SelectRead))
+                    {
+                        continue;
+                    }
+                    b2 = serverSocket.Receive(data, size, 6 - size, temp);
+                    // zero bytes: the server has closed the connection
+                    if (b2 == 0)
+                    {
+                        return;
+                    }
+                    size += b2;
+                    if (size < 6 && serverSocket.Poll(100000, SelectMode.SelectRead))
                     {
                         b2 = serverSocket.Receive(data2, 6 - size, temp);
                         Array.Copy(data2, 0, data, size, b2);
@@ -526,6 +547,7 @@ namespace GaldeTec
                 catch
                 {
                     MessageBox.Show("couldnt parse " + convertedPacket.Substring(0, 2));
+                    continue;
                 }
                 payload = convertedPacket.Substring(2, 4);
 
@@ -586,12 +608,14 @@ namespace GaldeTec
                 {
                     e.ToString() ;
                     MessageBox.Show("Error parsing control label file");
+                    labelFile.Close();
                     return;
                 }
 
                 if (tokens.Length > 2)
                 {
                     MessageBox.Show("Error parsing control label file");
+                    labelFile.Close();
                     return;
                 }
                 switch (tokens[0])
