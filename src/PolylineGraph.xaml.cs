@@ -286,12 +286,12 @@ namespace GaldeTec
             if (command.StartsWith("E", StringComparison.CurrentCultureIgnoreCase))
             {
                 // signal that we want to adjust the sample rate
-                int channelNumber;
-                if (command.Length < 2 || !int.TryParse(command.Substring(1, 1), out channelNumber))
+                int rateIndex;
+                if (command.Length < 2 || !int.TryParse(command.Substring(1, 1), out rateIndex))
                 {
-                    channelNumber = -1;
+                    rateIndex = -1;
                 }
-                switch (channelNumber)
+                switch (rateIndex)
                 {
                     // In every case PointsPerFrame is about SampleRate times the 16 ms frame,
                     // truncated and at least 1. For example, 1000 Hz gives 16, 250 Hz gives 4 and
