@@ -490,11 +490,11 @@ namespace GaldeTec
         private void receiveFromTCP(Socket serverSocket)
         {
             int size = 0;
-            int b2 = 0;
+            int bytesReceived = 0;
             Byte channel = 0;
 
             Byte[] data = new Byte[6];
-            Byte[] data2 = new Byte[6];
+            Byte[] packetRest = new Byte[6];
 
             string convertedPacket = "";
             string payload = "";
@@ -503,9 +503,9 @@ namespace GaldeTec
             while (true)
             {
                 size = 0;
-                b2 = 0;
+                bytesReceived = 0;
                 Array.Clear(data, 0, 6);
-                Array.Clear(data2, 0, 6);
+                Array.Clear(packetRest, 0, 6);
 
                 // receive one packet from the server - exactly 6 bytes.
                 // the first two characters hold the channel number, the last four the value
@@ -521,18 +521,18 @@ namespace GaldeTec
                     {
                         continue;
                     }
-                    b2 = serverSocket.Receive(data, size, 6 - size, temp);
+                    bytesReceived = serverSocket.Receive(data, size, 6 - size, temp);
                     // zero bytes: the server has closed the connection
-                    if (b2 == 0)
+                    if (bytesReceived == 0)
                     {
                         return;
                     }
-                    size += b2;
+                    size += bytesReceived;
                     if (size < 6 && serverSocket.Poll(100000, SelectMode.SelectRead))
                     {
-                        b2 = serverSocket.Receive(data2, 6 - size, temp);
-                        Array.Copy(data2, 0, data, size, b2);
-                        size += b2;
+                        bytesReceived = serverSocket.Receive(packetRest, 6 - size, temp);
+                        Array.Copy(packetRest, 0, data, size, bytesReceived);
+                        size += bytesReceived;
                     }
                 }
 
