@@ -498,7 +498,6 @@ namespace GaldeTec
 
             string convertedPacket = "";
             string payload = "";
-            SocketFlags temp = SocketFlags.None;
 
             while (true)
             {
@@ -521,7 +520,7 @@ namespace GaldeTec
                     {
                         continue;
                     }
-                    bytesReceived = serverSocket.Receive(data, size, 6 - size, temp);
+                    bytesReceived = serverSocket.Receive(data, size, 6 - size, SocketFlags.None);
                     // zero bytes: the server has closed the connection
                     if (bytesReceived == 0)
                     {
@@ -530,7 +529,7 @@ namespace GaldeTec
                     size += bytesReceived;
                     if (size < 6 && serverSocket.Poll(100000, SelectMode.SelectRead))
                     {
-                        bytesReceived = serverSocket.Receive(packetRest, 6 - size, temp);
+                        bytesReceived = serverSocket.Receive(packetRest, 6 - size, SocketFlags.None);
                         Array.Copy(packetRest, 0, data, size, bytesReceived);
                         size += bytesReceived;
                     }
