@@ -220,7 +220,7 @@ namespace GaldeTec
                 {
                     // X is the running sample index divided by xScaleFactor, so a factor of 2
                     // packs the same samples into half the width.
-                    graphPoints.Add(new Point(((double)xVal) / xScaleFactor, pointData[i]));
+                    graphPoints.Add(new Point(xVal / xScaleFactor, pointData[i]));
                     xVal += 1;
                     // With the default 3008, the plot wraps after 188 frames of 16 points. The
                     // canvas is cleared, and any points still left in pointData for this frame are

@@ -174,9 +174,7 @@ namespace GaldeTec
             commandPacket[0] = 0x7E;
             commandPacket[1] = (Byte)(result & 0xFF);
             commandPacket[2] = 0x7F;
-            int bytesSent = serverSocket.Send(commandPacket);
-
-            return bytesSent;
+            return serverSocket.Send(commandPacket);
         }
 
         // sends the command unless the previous command is still being processed
@@ -456,10 +454,9 @@ namespace GaldeTec
                     }
                     for (int i = 0; i < tokens.Length; i++)
                     {
-                        int leng = tokens[i].Length;
                         // Tokens longer than 4 characters keep characters 1 to 4, so the first
                         // character is skipped. For example, " ABCD" becomes "ABCD".
-                        if (leng > 4)
+                        if (tokens[i].Length > 4)
                         {
                             tokens[i] = tokens[i].Substring(1, 4);
                         }
